@@ -104,8 +104,9 @@ public class Huarongdao
             temp[x * 4 + y] = stringBuilder[i];
         }
 
-        // A board whose left-right mirror was already seen is also treated as visited.
-        if (history.Contains(temp.ToString()))
+        // A board whose left-right mirror was already seen is also treated as visited. A symmetric
+        // board is its own mirror, just added above, and is new.
+        if (temp.ToString() != stringBuilder.ToString() && history.Contains(temp.ToString()))
         {
             return true;
         }
