@@ -773,10 +773,15 @@ public class MoveController : MonoBehaviour
 
     /// <summary>
     /// Moves a piece's occupancy from pos to toPos for any distance along one axis, without
-    /// checking the target; the caller relies on the range computed at touch start.
+    /// checking the target; the caller relies on the range computed at touch start. A snap back to
+    /// pos is no move.
     /// </summary>
     bool CheckPosNew(ItemType type, Vector2 pos, Vector2 toPos)
     {
+        if (pos == toPos)
+        {
+            return false;
+        }
         switch (type)
         {
             case ItemType.Samll:
