@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using RewardAds;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Plays the game through the host program's scene and commands, as a player would.
+/// </summary>
+public abstract class Play : IDisposable
+{
+    protected const string Adult = "110101199003070011";
+    protected const string Minor = "110101202003070016";
+    protected const string Classic = "12231223455647869  0";
+    protected readonly string prefs = Path.GetTempFileName();
+    protected Game game;
+    protected string screen;
+
+    protected Play()
+    {
+        Engine.ResourcesFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
+        RewardVideoAd.LoadError = null;
+    }
+
+    /// <summary>
+    /// The test's own levels: one a step from the win, one with no solution.
+    /// </summary>
+    protected static void TestLevels()
+    {
+        Engine.ResourcesFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Levels");
+    }
+
+    /// <summary>
+    /// Starts the game and, unless told not to, passes the age check with an adult's ID.
+    /// </summary>
+    protected void Start(bool verify = true)
+    {
+        game = new Game(prefs);
+        screen = game.Screen();
+        if (verify)
+        {
+            Do("id " + Adult + " 李雷");
+        }
+    }
+
+    protected string Do(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            screen = game.Run(command);
+        }
+        return screen;
+    }
+
+    protected void WaitForSolver()
+    {
+        for (int i = 0; i < 50 && Shown("loading"); i++)
+        {
+            Do("wait 0.2");
+        }
+    }
+
+    protected bool Shown(string panel)
+    {
+        return Line("shown:").Substring(6).Split(',').Select(p => p.Trim()).Contains(panel);
+    }
+
+    protected string Line(string start)
+    {
+        return screen.Split('\n').First(l => l.StartsWith(start));
+    }
+
+    /// <summary>
+    /// The board as its 20-character map.
+    /// </summary>
+    protected string Board { get { return Grid("board:"); } }
+
+    /// <summary>
+    /// The AI grid: whose slice each image holds (C caocao, p pawn, upper case a vertical general,
+    /// lower case a horizontal one).
+    /// </summary>
+    protected string Ai { get { return Grid("ai:"); } }
+
+    string Grid(string title)
+    {
+        string[] lines = screen.Split('\n');
+        int at = Array.IndexOf(lines, title);
+        return at < 0 ? null : string.Concat(lines.Skip(at + 1).Take(5).Select(l => l.Substring(1, 4)));
+    }
+
+    public void Dispose()
+    {
+        File.Delete(prefs);
+    }
+}
