@@ -204,7 +204,7 @@ public class Game
         {
             finger += step * 10;
             Touch(TouchPhase.Moved, finger);
-            Vector3 offset = piece == null ? start : piece.position - start;
+            Vector3 offset = (piece == null ? start : piece.position) - start;
             float now = offset.x * step.x + offset.y * step.y;
             still = now == moved ? still + 1 : 0;
             moved = now;
