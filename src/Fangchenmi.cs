@@ -24,12 +24,11 @@ public class Fangchenmi : MonoBehaviour
         // recomputed on every launch.
         if (PlayerPrefs.HasKey("IdCard"))
         {
-            // Characters 6 to 9 of an 18-digit ID are the birth year.
-            id = PlayerPrefs.GetString("IdCard").Substring(6, 4);
+            // Characters 6 to 13 of an 18-digit ID are the birth date, yyyyMMdd.
+            id = PlayerPrefs.GetString("IdCard").Substring(6, 8);
 
-            // Age is the current year minus the birth year, ignoring month and day, so someone
-            // born in December counts as 18 from January.
-            int age = int.Parse(System.DateTime.Now.ToString("yyyy")) - int.Parse(id);
+            // Age in whole years: a year counts only once the birthday in it has passed.
+            int age = (int.Parse(System.DateTime.Now.ToString("yyyyMMdd")) - int.Parse(id)) / 10000;
             print(age);
             if (age >= 18)
             {
@@ -75,11 +74,11 @@ public class Fangchenmi : MonoBehaviour
 
         if (CheckIDCard18(IDtext.text) && !string.IsNullOrEmpty(Nametext.text))
         {
-            id = IDtext.text.Substring(6, 4);
+            id = IDtext.text.Substring(6, 8);
             // The full ID is stored so Start can restore the age check on later launches.
             PlayerPrefs.SetString("IdCard",IDtext.text);
 
-            int age = int.Parse(System.DateTime.Now.ToString("yyyy")) - int.Parse(id);
+            int age = (int.Parse(System.DateTime.Now.ToString("yyyyMMdd")) - int.Parse(id)) / 10000;
             print(age);
             if (age >= 18)
             {

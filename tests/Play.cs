@@ -12,8 +12,20 @@ using UnityEngine;
 public abstract class Play : IDisposable
 {
     protected const string Adult = "110101199003070011";
-    protected const string Minor = "110101202003070016";
     protected const string Classic = "12231223455647869  0";
+
+    /// <summary>
+    /// The ID of one who turns 18 tomorrow, so is a minor today.
+    /// </summary>
+    protected static string Minor
+    {
+        get
+        {
+            string id = "110101" + DateTime.Now.AddDays(1).AddYears(-18).ToString("yyyyMMdd") + "001";
+            int[] weights = { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2 };
+            return id + "10X98765432"[Enumerable.Range(0, 17).Sum(i => (id[i] - '0') * weights[i]) % 11];
+        }
+    }
     protected readonly string prefs = Path.GetTempFileName();
     protected Game game;
     protected string screen;
