@@ -1772,7 +1772,8 @@ public class MoveController : MonoBehaviour
         }
         Items.Clear();
 
-        CheckpointNow += 1;
+        // After the last level the data starts again from the first.
+        CheckpointNow = (CheckpointNow + 1) % data.Count;
         changeScenes2(CheckpointNow);
         InitPoss();
         SetPointUsePiece();

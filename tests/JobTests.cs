@@ -96,7 +96,7 @@ public class JobTests : Play
     {
         TestLevels();
         Start();
-        Do("begin", "drag 1 2 down 1");
+        Do("level 1", "begin", "drag 1 2 down 1");
         Assert.True(Shown("win"));
         Assert.Contains("恭喜通关:\n一步\n您的步数为:1", screen);
         string board = Board;
@@ -109,12 +109,13 @@ public class JobTests : Play
     {
         TestLevels();
         Start();
-        Do("begin", "drag 1 2 down 1", "nextlevel");
+        // The test levels' last, so the next is the first again.
+        Do("level 1", "begin", "drag 1 2 down 1", "nextlevel");
         Assert.Equal("3228322 05516 416749", Board);
         Assert.StartsWith("关卡:无解 步数:0", screen);
         Assert.False(Shown("win"));
         Do("back");
-        Assert.Equal("menu: 无解 of 一步 无解", Line("menu:"));
+        Assert.Equal("menu: 无解 of 无解 一步", Line("menu:"));
     }
 
     [Fact]

@@ -37,7 +37,7 @@ public abstract class Play : IDisposable
     }
 
     /// <summary>
-    /// The test's own levels: one a step from the win, one with no solution.
+    /// The test's own levels: one with no solution, then one a step from the win.
     /// </summary>
     protected static void TestLevels()
     {

@@ -67,7 +67,7 @@ public class RuleTests : Play
     {
         TestLevels();
         Start();
-        Do("begin", "drag 0 4 right 1", "drag 1 2 down 1");
+        Do("level 1", "begin", "drag 0 4 right 1", "drag 1 2 down 1");
         Assert.Equal("1553178342264226 9 0", Board);
         Do("drag 1 4 left 1", "drag 1 2 down 1");
         Assert.Equal("155317834  642269220", Board);
@@ -89,7 +89,7 @@ public class RuleTests : Play
     {
         TestLevels();
         Start();
-        Do("level 1", "begin", "wait 1", "ai");
+        Do("begin", "wait 1", "ai");
         WaitForSolver();
         Assert.False(Shown("ai panel") || Shown("loading"));
         Assert.True(Shown("ai button"));
