@@ -139,7 +139,7 @@ public class Game
                 case "drag":
                     if (reached = !form)
                     {
-                        Drag(int.Parse(words[1]), int.Parse(words[2]), words[3], float.Parse(words[4], CultureInfo.InvariantCulture));
+                        Drag(int.Parse(words[1]), int.Parse(words[2]), words[3], float.Parse(words[4], CultureInfo.InvariantCulture), words.Length > 5 && words[5] == "cancel");
                     }
                     break;
                 case "ai":
@@ -170,7 +170,7 @@ public class Game
                     Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
                 default:
-                    return "commands: id <ID> <name>, level <n>, begin, drag <col> <row> <left|right|up|down> <cells>, ai, aistep <n>, nextlevel, back, close, wait <seconds>\n";
+                    return "commands: id <ID> <name>, level <n>, begin, drag <col> <row> <left|right|up|down> <cells> [cancel], ai, aistep <n>, nextlevel, back, close, wait <seconds>\n";
             }
         }
         catch (Exception e)
@@ -186,9 +186,9 @@ public class Game
 
     /// <summary>
     /// A touch that begins on the cell and moves a few pixels a frame until the piece under it has
-    /// come that many cells or has stopped following, then ends.
+    /// come that many cells or has stopped following, then ends, or is cancelled by the system.
     /// </summary>
-    void Drag(int col, int row, string direction, float cells)
+    void Drag(int col, int row, string direction, float cells, bool cancel)
     {
         Vector2 step = direction == "left" ? new Vector2(-1, 0) : direction == "right" ? new Vector2(1, 0)
             : direction == "up" ? new Vector2(0, 1) : new Vector2(0, -1);
@@ -209,7 +209,7 @@ public class Game
             still = now == moved ? still + 1 : 0;
             moved = now;
         }
-        Touch(TouchPhase.Ended, finger);
+        Touch(cancel ? TouchPhase.Canceled : TouchPhase.Ended, finger);
         Engine.SetTouches();
     }
 

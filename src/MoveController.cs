@@ -256,6 +256,11 @@ public class MoveController : MonoBehaviour
                 // 鼠标取消
                 case TouchPhase.Canceled:
                     {
+                        // A cancelled drag puts the piece back where the touch picked it up.
+                        if (NowItem != null)
+                        {
+                            NowItem.position = nowPos;
+                        }
                         NowItem = null;
                     }
                     break;

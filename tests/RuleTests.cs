@@ -49,7 +49,7 @@ public class RuleTests : Play
     }
 
     [Fact]
-    public void DragSlidesOverTwoCellsAndSnapsOnReleaseFromAQuarterCell()
+    public void DragSlidesOverTwoCellsSnapsOnReleaseFromAQuarterCellAndGoesBackWhenCancelled()
     {
         Start();
         Do("begin", "drag 0 4 right 2");
@@ -58,6 +58,9 @@ public class RuleTests : Play
         Assert.Equal("1223122345564786  90", Board);
         Assert.StartsWith("关卡:横刀立马 步数:1", screen);
         Do("drag 2 4 left 0.25");
+        Assert.Equal("1223122345564786 9 0", Board);
+        Assert.StartsWith("关卡:横刀立马 步数:2", screen);
+        Do("drag 1 4 left 0.8 cancel");
         Assert.Equal("1223122345564786 9 0", Board);
         Assert.StartsWith("关卡:横刀立马 步数:2", screen);
     }
