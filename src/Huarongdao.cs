@@ -56,13 +56,14 @@ public class Huarongdao
             }
         }
         string newmap = stringBuilder.ToString();
-        if (IsDuplicate(newmap))
-        {
-            return;
-        }
+        // A board already seen is not added again, but a two-step move may still pass through it.
+        bool seen = IsDuplicate(newmap);
         // A two-step result shares the parent index of the one-step node, so both count as one
         // move.
-        nextList.Add(new Node(newmap, index));
+        if (!seen)
+        {
+            nextList.Add(new Node(newmap, index));
+        }
         if (first)
         {
             if (dir != Direct.Right)
