@@ -56,11 +56,10 @@ public class Huarongdao
             }
         }
         string newmap = stringBuilder.ToString();
-        // A board already seen is not added again, but a two-step move may still pass through it.
-        bool seen = IsDuplicate(newmap);
         // A two-step result shares the parent index of the one-step node, so both count as one
-        // move.
-        if (!seen)
+        // move. A board already seen is not added again, but a two-step move may still pass
+        // through it.
+        if (!IsDuplicate(newmap))
         {
             nextList.Add(new Node(newmap, index));
         }

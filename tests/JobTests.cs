@@ -109,7 +109,7 @@ public class JobTests : Play
     {
         TestLevels();
         Start();
-        // The test levels' last, so the next is the first again.
+        // 一步 is the last test level, so the next one is the first again.
         Do("level 1", "begin", "drag 1 2 down 1", "nextlevel");
         Assert.Equal("3228322 05516 416749", Board);
         Assert.StartsWith("关卡:无解 步数:0", screen);
