@@ -9,8 +9,8 @@ using UnityEngine;
 /// </summary>
 public class Huarongdao
 {
-    private System.Collections.Generic.HashSet<string> history = new System.Collections.Generic.HashSet<string>();
-    private System.Collections.Generic.List<System.Collections.Generic.List<Node>> allNodes = new System.Collections.Generic.List<System.Collections.Generic.List<Node>>();
+    private HashSet<string> history = new HashSet<string>();
+    private List<List<Node>> allNodes = new List<List<Node>>();
 
    
     List<Node> nextList;
@@ -40,12 +40,12 @@ public class Huarongdao
             if (map[i] == ch)
             {
                 int next = i + (int)dir;
-                // h is the column, so i=7 moving Right has h=3 and is blocked. Vertical overflow
-                // is caught by the next range check.
-                int h = i % 4;
+                // i=7 moving Right has column 3 and is blocked. Vertical overflow is caught by the
+                // next range check.
+                int column = i % 4;
                 if (
-                   ((dir == Direct.Left) && h == 0) || //边界
-                   ((dir == Direct.Right) && h == 3) || //边界
+                   ((dir == Direct.Left) && column == 0) || //边界
+                   ((dir == Direct.Right) && column == 3) || //边界
                     next < 0 || next >= 20 ||//边界
                     stringBuilder[next] != ' ')
                 {
@@ -95,18 +95,18 @@ public class Huarongdao
         {
             return true;
         }
-        StringBuilder temp = new StringBuilder(stringBuilder.ToString());
+        StringBuilder mirror = new StringBuilder(stringBuilder.ToString());
         //左右镜像
         for (int i = 0; i < 20; i++)
         {
-            int y = 3 - i % 4;
-            int x = i / 4;
-            temp[x * 4 + y] = stringBuilder[i];
+            int mirrorColumn = 3 - i % 4;
+            int row = i / 4;
+            mirror[row * 4 + mirrorColumn] = stringBuilder[i];
         }
 
         // A board whose left-right mirror was already seen is also treated as visited. A symmetric
         // board is its own mirror, just added above, and is new.
-        if (temp.ToString() != stringBuilder.ToString() && history.Contains(temp.ToString()))
+        if (mirror.ToString() != stringBuilder.ToString() && history.Contains(mirror.ToString()))
         {
             return true;
         }
@@ -120,26 +120,21 @@ public class Huarongdao
     public List<string> Print(int index)
     {
         List<string> result = new List<string>();
-        int temp = index;
+        int nodeIndex = index;
         // Walks parent indexes back from the last level, so the list runs from the solved board to
         // the start.
         for (int i = allNodes.Count - 1; i >= 0; i--)
         {
-            string map = allNodes[i][temp].map;
-            temp = allNodes[i][temp].parent;
+            string map = allNodes[i][nodeIndex].map;
+            nodeIndex = allNodes[i][nodeIndex].parent;
             result.Add(map);
         }
         return result;
     }
     public List<string> Scan(string mapMessage)
     {
-        string startMap = "1223422567896789    ";
-
-        startMap = mapMessage;
-
-
         List<Node> currentList = new List<Node>() {
-                new Node(startMap,0)
+                new Node(mapMessage,0)
             };
         while (currentList.Count > 0)
         {
