@@ -166,9 +166,9 @@ public class MoveController : MonoBehaviour
 
     Transform NowItem;
     float StartTime = 0;
-    Vector2 mousepos;
-    Vector3 nowPos;
-    Vector3 nowPos2;
+    Vector2 touchStart;
+    Vector3 startPos;
+    Vector3 dragPos;
     Vector2 lastMouse;
 
     void Update()
@@ -187,9 +187,9 @@ public class MoveController : MonoBehaviour
                         {
                             NowItem = hit.transform;
 
-                            nowPos = NowItem.transform.position;
-                            nowPos2 = NowItem.transform.position;
-                            mousepos = touch.position;
+                            startPos = NowItem.transform.position;
+                            dragPos = NowItem.transform.position;
+                            touchStart = touch.position;
 
                             // Compute the reachable range once per touch, from the occupancy at
                             // the moment the piece is picked up.
@@ -205,49 +205,49 @@ public class MoveController : MonoBehaviour
                     {
                         if (NowItem != null)
                         {
-                            // zz is the total drag since the touch began and picks the axis; xx is
-                            // only this frame's motion and sets the step size, so the axis can
+                            // drag is the total since the touch began and picks the axis; frameDrag
+                            // is only this frame's motion and sets the step size, so the axis can
                             // switch mid-drag while the piece still moves smoothly.
-                            Vector2 zz = touch.position - mousepos;
+                            Vector2 drag = touch.position - touchStart;
                             
-                            Vector2 xx = touch.position - lastMouse;
+                            Vector2 frameDrag = touch.position - lastMouse;
                             lastMouse = touch.position;
 
                             // 横向移动
-                            if (Mathf.Abs(zz.x) > Mathf.Abs(zz.y))
+                            if (Mathf.Abs(drag.x) > Mathf.Abs(drag.y))
                             {
                                 // 物体移动
-                                nowPos2 += new Vector3(xx.x, 0, 0) * Time.deltaTime * mSpeed;
+                                dragPos += new Vector3(frameDrag.x, 0, 0) * Time.deltaTime * mSpeed;
 
                                 // Pin y to the start row so a horizontal drag never drifts
                                 // vertically.
-                                nowPos2 = new Vector3(nowPos2.x, nowPos.y, 0);
+                                dragPos = new Vector3(dragPos.x, startPos.y, 0);
                                 // xMoveRange holds offsets relative to the start position: x is
                                 // the farthest left (zero or negative), y the farthest right (zero
                                 // or positive).
-                                if (nowPos2.x > xMoveRange.y + nowPos.x)
+                                if (dragPos.x > xMoveRange.y + startPos.x)
                                 {
-                                    nowPos2 = new Vector3(xMoveRange.y + nowPos.x, nowPos2.y, 0);
+                                    dragPos = new Vector3(xMoveRange.y + startPos.x, dragPos.y, 0);
                                 }
-                                else if (nowPos2.x < xMoveRange.x + nowPos.x)
+                                else if (dragPos.x < xMoveRange.x + startPos.x)
                                 {
-                                    nowPos2 = new Vector3(xMoveRange.x + nowPos.x, nowPos2.y, 0);
+                                    dragPos = new Vector3(xMoveRange.x + startPos.x, dragPos.y, 0);
                                 }
                             }
                             // 纵向移动
                             else
                             {
-                                nowPos2 += new Vector3(0, xx.y, 0) * Time.deltaTime * mSpeed;
-                                nowPos2 = new Vector3(nowPos.x, nowPos2.y, 0);
+                                dragPos += new Vector3(0, frameDrag.y, 0) * Time.deltaTime * mSpeed;
+                                dragPos = new Vector3(startPos.x, dragPos.y, 0);
                                 // yMoveRange works the same way: x is the lowest offset (zero or
                                 // negative), y the highest.
-                                if (nowPos2.y > yMoveRange.y + nowPos.y)
+                                if (dragPos.y > yMoveRange.y + startPos.y)
                                 {
-                                    nowPos2 = new Vector3(nowPos2.x, yMoveRange.y + nowPos.y, 0);
+                                    dragPos = new Vector3(dragPos.x, yMoveRange.y + startPos.y, 0);
                                 }
-                                else if (nowPos2.y < yMoveRange.x + nowPos.y)
+                                else if (dragPos.y < yMoveRange.x + startPos.y)
                                 {
-                                    nowPos2 = new Vector3(nowPos2.x, yMoveRange.x + nowPos.y, 0);
+                                    dragPos = new Vector3(dragPos.x, yMoveRange.x + startPos.y, 0);
                                 }
                             }
                         }
@@ -259,7 +259,7 @@ public class MoveController : MonoBehaviour
                         // A cancelled drag puts the piece back where the touch picked it up.
                         if (NowItem != null)
                         {
-                            NowItem.position = nowPos;
+                            NowItem.position = startPos;
                         }
                         NowItem = null;
                     }
@@ -270,96 +270,96 @@ public class MoveController : MonoBehaviour
                         if (NowItem != null)
                         {
                             // 移到一个格子为1单位 取整
-                            Vector3 pospos = NowItem.position - nowPos;
+                            Vector3 offset = NowItem.position - startPos;
 
                             // The drag never mixes axes (Moved pins the other coordinate to the
                             // start), so only one of x or y can be non-zero here.
-                            if (Mathf.Abs(pospos.x) != 0)
+                            if (Mathf.Abs(offset.x) != 0)
                             {
                                 // 向右移
-                                if (pospos.x > 0)
+                                if (offset.x > 0)
                                 {
                                     // Snap the drag to whole cells of 2 units. Adding 1.6 before
                                     // halving and truncating means a drag of 0.4 units already
                                     // counts as one cell: 0.5 gives (0.5+1.6)/2 = 1.05, so 1 cell;
                                     // 0.3 gives 0.95, so 0 cells; 2.5 gives 2.05, so 1 cell; from
                                     // 2.4 on it rounds to 2 cells.
-                                    int x = (int)((pospos.x + 1.6f) / 2);
-                                    Vector2 mm = nowPos + new Vector3(x * 2, 0, 0);
+                                    int cells = (int)((offset.x + 1.6f) / 2);
+                                    Vector2 target = startPos + new Vector3(cells * 2, 0, 0);
                                     // The clamp from FindAroundAllPos already limited the drag to
                                     // free cells, so the snapped target is reached through empty
                                     // cells only.
-                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, nowPos, mm))
+                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, startPos, target))
                                     {
-                                        NowItem.position = mm;
+                                        NowItem.position = target;
                                         audios.PlayOneShot(pop);
                                         stepNums++;
                                         steps.text = "步数:" + stepNums;
                                     }
                                     else
                                     {
-                                        NowItem.position = nowPos;
+                                        NowItem.position = startPos;
                                     }
                                 }
                                 else
                                 {
                                     // Mirror of the rightward snap: subtracting 1.6 and truncating
                                     // toward zero gives -1 for a drag of -0.5 and 0 for -0.3.
-                                    int x = (int)((pospos.x - 1.6f) / 2);
-                                    Vector2 mm = nowPos + new Vector3(x * 2, 0, 0);
-                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, nowPos, mm))
+                                    int cells = (int)((offset.x - 1.6f) / 2);
+                                    Vector2 target = startPos + new Vector3(cells * 2, 0, 0);
+                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, startPos, target))
                                     {
-                                        NowItem.position = mm;
+                                        NowItem.position = target;
                                         audios.PlayOneShot(pop);
                                         stepNums++;
                                         steps.text = "步数:" + stepNums;
                                     }
                                     else
                                     {
-                                        NowItem.position = nowPos;
+                                        NowItem.position = startPos;
                                     }
                                 }
                             }
-                            else if (Mathf.Abs(pospos.y) != 0)
+                            else if (Mathf.Abs(offset.y) != 0)
                             {
                                 // ↑
-                                if (pospos.y > 0)
+                                if (offset.y > 0)
                                 {
-                                    int x = (int)((pospos.y + 1.6f) / 2);
-                                    Vector2 mm = nowPos + new Vector3(0, x * 2, 0);
-                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, nowPos, mm))
+                                    int cells = (int)((offset.y + 1.6f) / 2);
+                                    Vector2 target = startPos + new Vector3(0, cells * 2, 0);
+                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, startPos, target))
                                     {
-                                        NowItem.position = mm;
+                                        NowItem.position = target;
                                         audios.PlayOneShot(pop);
                                         stepNums++;
                                         steps.text = "步数:" + stepNums;
                                     }
                                     else
                                     {
-                                        NowItem.position = nowPos;
+                                        NowItem.position = startPos;
                                     }
                                 }
                                 // ↓
                                 else
                                 {
-                                    int x = (int)((pospos.y - 1.6f) / 2);
-                                    Vector2 mm = nowPos + new Vector3(0, x * 2, 0);
-                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, nowPos, mm))
+                                    int cells = (int)((offset.y - 1.6f) / 2);
+                                    Vector2 target = startPos + new Vector3(0, cells * 2, 0);
+                                    if (CheckPosNew(NowItem.GetComponent<Item>().size, startPos, target))
                                     {
-                                        NowItem.position = mm;
+                                        NowItem.position = target;
                                         audios.PlayOneShot(pop);
                                         stepNums++;
                                         steps.text = "步数:" + stepNums;
                                     }
                                     else
                                     {
-                                        NowItem.position = nowPos;
+                                        NowItem.position = startPos;
                                     }
                                 }
                             }
                             else
                             {
-                                NowItem.position = nowPos;
+                                NowItem.position = startPos;
                             }
                             
                             NowItem = null;
@@ -411,9 +411,9 @@ public class MoveController : MonoBehaviour
     {
         // Only push the transform when it lags the target by more than 0.3 units, so tiny finger
         // jitter does not move the piece.
-        if (NowItem != null && Vector3.Distance(NowItem.position, nowPos2) > 0.3f)
+        if (NowItem != null && Vector3.Distance(NowItem.position, dragPos) > 0.3f)
         {
-            NowItem.position = nowPos2;
+            NowItem.position = dragPos;
         }
     }
 
