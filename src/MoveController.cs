@@ -129,36 +129,36 @@ public class MoveController : MonoBehaviour
         // after InitPoss has reset every cell to false.
         for (int i = 0; i < Items.Count; i++)
         {
-            Transform tt = Items[i];
+            Transform item = Items[i];
 
             ItemType type = Items[i].GetComponent<Item>().size;
             switch (type)
             {
                 case ItemType.Samll:
-                    Vector2 nowPos = tt.position;
-                    allPoints[nowPos] = true;
+                    Vector2 cellPos = item.position;
+                    allPoints[cellPos] = true;
                     break;
                 case ItemType.Vertical:
-                    Vector2 topPos = tt.position + new Vector3(0, 1, 0);
+                    Vector2 topPos = item.position + new Vector3(0, 1, 0);
                     allPoints[topPos] = true;
-                    Vector2 bottomPos = tt.position + new Vector3(0, -1, 0);
+                    Vector2 bottomPos = item.position + new Vector3(0, -1, 0);
                     allPoints[bottomPos] = true;
                     break;
                 case ItemType.Horizontal:
-                    Vector2 leftPos = tt.position + new Vector3(1, 0, 0);
-                    allPoints[leftPos] = true;
-                    Vector2 rightPos = tt.position + new Vector3(-1, 0, 0);
+                    Vector2 rightPos = item.position + new Vector3(1, 0, 0);
                     allPoints[rightPos] = true;
+                    Vector2 leftPos = item.position + new Vector3(-1, 0, 0);
+                    allPoints[leftPos] = true;
                     break;
                 case ItemType.Big:
-                    Vector2 cc1 = tt.position + new Vector3(1,1,0);
-                    allPoints[cc1] = true;
-                    Vector2 cc2 = tt.position + new Vector3(-1, -1, 0);
-                    allPoints[cc2] = true;
-                    Vector2 cc3 = tt.position + new Vector3(1, -1, 0);
-                    allPoints[cc3] = true;
-                    Vector2 cc4 = tt.position + new Vector3(-1, 1, 0);
-                    allPoints[cc4] = true;
+                    Vector2 topRight = item.position + new Vector3(1,1,0);
+                    allPoints[topRight] = true;
+                    Vector2 bottomLeft = item.position + new Vector3(-1, -1, 0);
+                    allPoints[bottomLeft] = true;
+                    Vector2 bottomRight = item.position + new Vector3(1, -1, 0);
+                    allPoints[bottomRight] = true;
+                    Vector2 topLeft = item.position + new Vector3(-1, 1, 0);
+                    allPoints[topLeft] = true;
                     break;
             }
         }
@@ -503,10 +503,9 @@ public class MoveController : MonoBehaviour
         xMoveRange = new Vector2(0, 0);
         yMoveRange = new Vector2(0, 0);
 
-        // The names are swapped relative to the offsets: leftPos is the +x side (moving right) and
-        // rightPos the -x side. Neighbouring cell centres are 2 units apart.
-        Vector2 leftPos = pos + new Vector2(2, 0);
-        Vector2 rightPos = pos + new Vector2(-2, 0);
+        // Neighbouring cell centres are 2 units apart.
+        Vector2 rightPos = pos + new Vector2(2, 0);
+        Vector2 leftPos = pos + new Vector2(-2, 0);
         Vector2 topPos = pos + new Vector2(0,2);
         Vector2 bottomPos = pos + new Vector2(0, -2);
         // For the big piece, the probe goes one extra unit out so it lands on the column or row
@@ -516,12 +515,12 @@ public class MoveController : MonoBehaviour
         // and (3,1).
         if (type == ItemType.Big)
         {
-            leftPos += new Vector2(1, 0);
-            rightPos += new Vector2(-1, 0);
+            rightPos += new Vector2(1, 0);
+            leftPos += new Vector2(-1, 0);
             topPos += new Vector2(0, 1);
             bottomPos += new Vector2(0, -1);
 
-            if (CheckPos(ItemType.Vertical, leftPos ,true,true))
+            if (CheckPos(ItemType.Vertical, rightPos ,true,true))
             {
                 xMoveRange += new Vector2(0, 2);
                
@@ -530,25 +529,25 @@ public class MoveController : MonoBehaviour
                 for (int i = 0; i < 6; i++)
                 {
                     
-                    leftPos += new Vector2(2,0);
+                    rightPos += new Vector2(2,0);
 
                     type = ItemType.Vertical;
-                    if (!CheckPos(type, leftPos, true, true))
+                    if (!CheckPos(type, rightPos, true, true))
                     {
                         break;
                     }
                     xMoveRange += new Vector2(0, 2);
                 }
             }
-            if (CheckPos(ItemType.Vertical, rightPos ,true,false))
+            if (CheckPos(ItemType.Vertical, leftPos ,true,false))
             {
                 xMoveRange += new Vector2(-2, 0);
 
                 for (int i = 0; i < 6; i++)
                 {
-                    rightPos += new Vector2(-2, 0);
+                    leftPos += new Vector2(-2, 0);
                     type = ItemType.Vertical;
-                    if (!CheckPos(type, rightPos, true, false))
+                    if (!CheckPos(type, leftPos, true, false))
                     {
                         break;
                     }
@@ -588,30 +587,30 @@ public class MoveController : MonoBehaviour
         }
         else
         {
-            if (CheckPos(type, leftPos, true, true))
+            if (CheckPos(type, rightPos, true, true))
             {
                 xMoveRange += new Vector2(0, 2);
                 
                 for (int i = 0; i < 6; i++)
                 {
-                    leftPos += new Vector2(2, 0);
+                    rightPos += new Vector2(2, 0);
                     
-                    if (!CheckPos(type, leftPos, true, true))
+                    if (!CheckPos(type, rightPos, true, true))
                     {
                         break;
                     }
                     xMoveRange += new Vector2(0, 2);
                 }
             }
-            if (CheckPos(type, rightPos, true, false))
+            if (CheckPos(type, leftPos, true, false))
             {
                 xMoveRange += new Vector2(-2, 0);
                 
                 for (int i = 0; i < 6; i++)
                 {
-                    rightPos += new Vector2(-2, 0);
+                    leftPos += new Vector2(-2, 0);
 
-                    if (!CheckPos(type, rightPos, true, false))
+                    if (!CheckPos(type, leftPos, true, false))
                     {
                         break;
                     }
