@@ -426,68 +426,68 @@ public class MoveController : MonoBehaviour
         // Builds the 20-character board string in reading order (top row first, left to right);
         // each piece writes its own type character into every cell it covers, and empty cells
         // become spaces.
-        Dictionary<int, string> cc = new Dictionary<int, string>();
-        string now = "";
+        Dictionary<int, string> cells = new Dictionary<int, string>();
+        string map = "";
         for (int i = 0; i < Items.Count; i++)
         {
             
             ItemType type = Items[i].GetComponent<Item>().size;
-            string ss = Items[i].GetComponent<Item>().type;
-            Vector2 nowPos = Items[i].position;
+            string mark = Items[i].GetComponent<Item>().type;
+            Vector2 pos = Items[i].position;
          
-            int y = 0;
+            int index = 0;
             switch (type)
             {
                 case ItemType.Samll:
                     // Board index from a cell centre: row = -(y-5)/2, column = (x+3)/2, index =
                     // row*4 + column. For example (-3,5) gives 0, (1,3) gives 4+2 = 6 and (3,-3)
                     // gives 16+3 = 19.
-                    y = -((int)nowPos.y - 5) / 2 * 4 + ((int)nowPos.x + 3) / 2;
+                    index = -((int)pos.y - 5) / 2 * 4 + ((int)pos.x + 3) / 2;
                     // Dictionary.Add throws if two pieces claim the same index, so the occupancy
                     // must stay consistent with piece positions.
-                    cc.Add(y, ss);
+                    cells.Add(index, mark);
                     break;
                 case ItemType.Vertical:
                     // Shift from the piece centre to its top cell; the second cell sits one row
                     // lower, at index +4.
-                    nowPos = nowPos + new Vector2(0, 1);
-                    y = -((int)nowPos.y - 5) / 2 * 4 + ((int)nowPos.x + 3) / 2;
-                    cc.Add(y, ss);
-                    cc.Add(y + 4, ss);
+                    pos = pos + new Vector2(0, 1);
+                    index = -((int)pos.y - 5) / 2 * 4 + ((int)pos.x + 3) / 2;
+                    cells.Add(index, mark);
+                    cells.Add(index + 4, mark);
                     break;
                 case ItemType.Horizontal:
                     // Shift to the left cell; the right cell is at index +1.
-                    nowPos = nowPos + new Vector2(-1, 0);
-                    y = -((int)nowPos.y - 5) / 2 * 4 + ((int)nowPos.x + 3) / 2;
-                    cc.Add(y, ss);
-                    cc.Add(y + 1, ss);
+                    pos = pos + new Vector2(-1, 0);
+                    index = -((int)pos.y - 5) / 2 * 4 + ((int)pos.x + 3) / 2;
+                    cells.Add(index, mark);
+                    cells.Add(index + 1, mark);
                     break;
                 case ItemType.Big:
                     // Shift to the top-left cell; the four cells are +0, +1, +4 and +5. For
                     // example a centre of (0,2) gives the top-left cell (-1,3), which is index 5,
                     // so the piece covers 5, 6, 9 and 10.
-                    nowPos = nowPos + new Vector2(-1, 1);
-                    y = -((int)nowPos.y - 5) / 2 * 4 + ((int)nowPos.x + 3) / 2;
-                    cc.Add(y, ss);
-                    cc.Add(y + 1, ss);
-                    cc.Add(y + 4, ss);
-                    cc.Add(y + 5, ss);
+                    pos = pos + new Vector2(-1, 1);
+                    index = -((int)pos.y - 5) / 2 * 4 + ((int)pos.x + 3) / 2;
+                    cells.Add(index, mark);
+                    cells.Add(index + 1, mark);
+                    cells.Add(index + 4, mark);
+                    cells.Add(index + 5, mark);
                     break;
             }
         }
         for (int i = 0; i < 20; i++)
         {
-            string ooo = "";
-            if(cc.TryGetValue(i,out ooo))
+            string cell = "";
+            if(cells.TryGetValue(i,out cell))
             {
-                now += ooo;
+                map += cell;
             }
             else
             {
-                now += " ";
+                map += " ";
             }
         }
-        NowMap = now;
+        NowMap = map;
     }
 
 
