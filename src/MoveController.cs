@@ -18,7 +18,7 @@ public class MoveController : MonoBehaviour
     public List<Transform> Items;
     public GameObject win;
     public Text guaqia;
-    Transform cc;
+    Transform bigItem;
     public Dropdown down;
     public GameObject BeginUI;
     int CheckpointNow;
@@ -365,7 +365,7 @@ public class MoveController : MonoBehaviour
                             NowItem = null;
                             // Win check: the big piece's centre at (0,-2) means it fills the two
                             // middle columns of the bottom two rows (x -1 and 1, y -1 and -3).
-                            if (cc.position.x == 0 && cc.position.y == -2)
+                            if (bigItem.position.x == 0 && bigItem.position.y == -2)
                             {
                                 WinText.text = "恭喜通关:\n" + CheckpointNowName + "\n您的步数为:" + stepNums + "\n\n<color=red>曹孟德一笑而过</color>";
                                 win.SetActive(true);
@@ -987,7 +987,7 @@ public class MoveController : MonoBehaviour
     Dictionary<string, List<Sprite>> imgs = new Dictionary<string, List<Sprite>>();
 
     // 启动前端
-    void LoadScenes(string num)
+    void LoadScenes(string levelName)
     {
         for(int i =0;i<Items.Count;i++)
         {
@@ -999,7 +999,7 @@ public class MoveController : MonoBehaviour
         // loaded. Items was emptied above so the new pieces replace the old ones.
         for(int i = 0;i<data.Count;i++)
         {
-            if(data[i]["name"].ToString() == num)
+            if(data[i]["name"].ToString() == levelName)
             {
                 CheckpointNow = i;
                 changeScenes2(i);
@@ -1025,7 +1025,7 @@ public class MoveController : MonoBehaviour
         // loadjson adds options in data order.
         PlayerPrefs.SetInt("level", num);
 
-        int bgUse = 0;
+        int generalCount = 0;
         for (int i = 0; i < data[num]["scene"].Count; i++)
         {
             string type = data[num]["scene"][i]["type"].ToString();
@@ -1039,7 +1039,7 @@ public class MoveController : MonoBehaviour
                 case "1":
                     go = Instantiate(Resources.Load("caocao")) as GameObject;
                     go.transform.position = new Vector3(posx, posy, 0);
-                    cc = go.transform;
+                    bigItem = go.transform;
                     List<Sprite> xxStr = new List<Sprite>();
 
                     Texture2D texture0 = go.GetComponent<SpriteRenderer>().sprite.texture;
@@ -1074,7 +1074,7 @@ public class MoveController : MonoBehaviour
                     go.GetComponent<Item>().type = yy;
                     break;
                 case "2":
-                    switch(bgUse)
+                    switch(generalCount)
                     {
                         case 0:
                             go = Instantiate(Resources.Load("huangzhong_v")) as GameObject;
@@ -1198,10 +1198,10 @@ public class MoveController : MonoBehaviour
                             go.GetComponent<Item>().type = yy;
                             break;
                     }
-                    bgUse++;
+                    generalCount++;
                     break;
                 case "3":
-                    switch (bgUse)
+                    switch (generalCount)
                     {
                         case 0:
                             go = Instantiate(Resources.Load("huangzhong_h")) as GameObject;
@@ -1324,7 +1324,7 @@ public class MoveController : MonoBehaviour
                             go.GetComponent<Item>().type = yy;
                             break;
                     }
-                    bgUse++;
+                    generalCount++;
                     break;
                 case "4":
                     go = Instantiate(Resources.Load("pawn")) as GameObject;
@@ -1344,7 +1344,7 @@ public class MoveController : MonoBehaviour
     /// Counts how many times a character appears in the map string; changeScenes2 uses the count to
     /// tell the piece shape.
     /// </summary>
-    public int ContainsItem(string message, char item)
+    public int CountItem(string message, char item)
     {
         int count = 0;
         for (int i = 0; i < message.Length; i++)
@@ -1373,7 +1373,7 @@ public class MoveController : MonoBehaviour
         guaqia.text = "关卡:" + CheckpointNowName;
         PlayerPrefs.SetInt("level", num);
 
-        int bgUse = 0;
+        int generalCount = 0;
 
         HashSet<char> chSet = new HashSet<char>();
         string map = NowMap;
@@ -1385,7 +1385,7 @@ public class MoveController : MonoBehaviour
             {
                 chSet.Add(ch);
                 int posx = 0, posy = 0, type = 0;
-                switch (ContainsItem(map, ch))
+                switch (CountItem(map, ch))
                 {
                     case 1:
                         // 小兵
@@ -1443,8 +1443,8 @@ public class MoveController : MonoBehaviour
                     case 1:
                         go = Instantiate(Resources.Load("caocao")) as GameObject;
                         go.transform.position = new Vector3(posx, posy, 0);
-                        // cc keeps the big piece, which the win check reads.
-                        cc = go.transform;
+                        // bigItem keeps the big piece, which the win check reads.
+                        bigItem = go.transform;
                         List<Sprite> xxStr = new List<Sprite>();
 
                         Texture2D texture = go.GetComponent<SpriteRenderer>().sprite.texture;
@@ -1487,9 +1487,9 @@ public class MoveController : MonoBehaviour
 
                         break;
                     case 2:
-                        // Each 2-cell piece takes the next of five prefabs in spawn order; bgUse
-                        // is shared between the vertical and horizontal cases.
-                        switch (bgUse)
+                        // Each 2-cell piece takes the next of five prefabs in spawn order;
+                        // generalCount is shared between the vertical and horizontal cases.
+                        switch (generalCount)
                     {
                         case 0:
                             go = Instantiate(Resources.Load("huangzhong_v")) as GameObject;
@@ -1614,10 +1614,10 @@ public class MoveController : MonoBehaviour
                             go.GetComponent<Item>().type = ch.ToString();
                             break;
                     }
-                        bgUse++;
+                        generalCount++;
                         break;
                     case 3:
-                        switch (bgUse)
+                        switch (generalCount)
                         {
                             case 0:
                                 go = Instantiate(Resources.Load("huangzhong_h")) as GameObject;
@@ -1742,7 +1742,7 @@ public class MoveController : MonoBehaviour
                                 go.GetComponent<Item>().type = ch.ToString();
                                 break;
                         }
-                        bgUse++;
+                        generalCount++;
                         break;
                     case 4:
                         go = Instantiate(Resources.Load("pawn")) as GameObject;
