@@ -1845,7 +1845,6 @@ public class MoveController : MonoBehaviour
     public List<string> NowAIlist = new List<string>();
     public GameObject UILoading;
     
-    ThreadStart childRef;
     Thread childThread;
 
     // AI模式
@@ -1857,8 +1856,7 @@ public class MoveController : MonoBehaviour
         NowAIlist = new List<string>();
         IsAi = true;
         UILoading.SetActive(true);
-        childRef = new ThreadStart(ThreadToAI);
-        childThread = new Thread(childRef);
+        childThread = new Thread(ThreadToAI);
         childThread.Start();
     }
 
