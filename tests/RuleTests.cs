@@ -4,7 +4,7 @@ using RewardAds;
 using Xunit;
 
 /// <summary>
-/// The rules, branches and error paths that the jobs rest on.
+/// The rules, branches and error paths that play rests on.
 /// </summary>
 public class RuleTests : Play
 {

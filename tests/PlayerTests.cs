@@ -5,9 +5,9 @@ using RewardAds;
 using Xunit;
 
 /// <summary>
-/// One test a job of the game, each played from the start as a player would.
+/// One test for each thing a player can do, each played from the start as a player would.
 /// </summary>
-public class JobTests : Play
+public class PlayerTests : Play
 {
     [Fact]
     public void VerifyAgeClosesTheFormAndStoresTheId()
